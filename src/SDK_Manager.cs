@@ -119,12 +119,14 @@ public class SDK_Manager : MonoBehaviour
         sdk.getModuleFlag();
     }
 
-    public void SendEvent()
+    public void SendEvent(string eventMsg)
     {
+        sdk.sendEvent(eventMsg);
     }
 
-    public void PayPlatform()
+    public void PayPlatform(string orderID, string pName, string param, int money, int flag)
     {
+        sdk.payPlatform(orderID, pName, param, money, flag);
     }
 
     public void Login()

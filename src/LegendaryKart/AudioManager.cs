@@ -30,8 +30,8 @@ namespace LegendaryKart {
         private void Start()
         {
             // Saved volumes default to 1 when unset and are clamped to 0..1.
-            ChangeVolumeBgm(PlayerPrefs.GetFloat("MusicSwitch", 1.0f));
-            ChangeVolumeSFX(PlayerPrefs.GetFloat("SoundSwitch", 1.0f));
+            ChangeVolumeBgm(PlayerPrefs.GetInt("MusicSwitch", 1));
+            ChangeVolumeSFX(PlayerPrefs.GetInt("SoundSwitch", 1));
         }
 
         public void ReplayBgm()

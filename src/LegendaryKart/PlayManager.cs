@@ -142,8 +142,7 @@ namespace LegendaryKart
             {
                 ShowPause();
             }
-
-            if (Input.GetKeyDown(KeyCode.Escape) && GameManager.GameState == GameState.Pause)
+            else if (Input.GetKeyDown(KeyCode.Escape) && GameManager.GameState == GameState.Pause)
             {
                 OnResume();
             }

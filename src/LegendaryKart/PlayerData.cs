@@ -44,7 +44,7 @@ namespace LegendaryKart
 
         public int Coin
         {
-            get { return 2020429; }
+            get { return PlayerPrefs.GetInt("Coin", m_initCoin); }
             set
             {
                 this.coin = value;

@@ -1,0 +1,6 @@
+using Example;
+
+var game = new Game();
+string line;
+while ((line = System.Console.ReadLine()) != null && game.Do(line)) { }
+game.Quit();

@@ -1,0 +1,9 @@
+namespace LegendaryKart
+{
+    public enum FollowMode
+    {
+        Default,
+        Follow_View,
+        Follow_Fixed
+    }
+}

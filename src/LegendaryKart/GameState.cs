@@ -1,0 +1,10 @@
+namespace LegendaryKart
+{
+    public enum GameState
+    {
+        Ready,
+        Playing,
+        Pause,
+        GameOver
+    }
+}
