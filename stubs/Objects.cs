@@ -53,7 +53,7 @@ namespace UnityEngine
             foreach (var pair in map.Where(p => p.Key is Component && p.Key is not Transform))
                 for (var t = pair.Key.GetType(); t != typeof(Component); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (f.IsPublic && !f.IsNotSerialized || f.IsDefined(typeof(SerializeField)))
+                        if (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute)) || f.IsDefined(typeof(SerializeField)))
                             f.SetValue(pair.Value, Remap(f.GetValue(pair.Key), map));
             Engine.building = building;
             Engine.Refresh(clone);

@@ -117,7 +117,9 @@ namespace LegendaryKart.Tests
             Player.position = new Vector3(ai.transform.position.x, 0f, Player.position.z);
             PlaceAhead(ai.transform, 0.1f);
             float speed = Speed;
+            SetField(Car, "m_continuousOverCount", 2);
             Assert.Contains("Handheld: the phone vibrated", Run("wait 0.1"));
+            Assert.Equal(0, Field<int>(Car, "m_continuousOverCount"));
             Assert.InRange(Speed, speed / 2f - 5f, speed / 2f + 5f);
             Run("wait 0.5");
             Assert.NotEqual(Player.position.x, ai.transform.position.x);
