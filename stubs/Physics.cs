@@ -26,7 +26,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Transform transform { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -56,7 +55,7 @@ namespace UnityEngine
                 if (enter <= exit && enter > 0f && enter <= maxDistance && enter < best)
                 {
                     best = enter;
-                    hitInfo = new RaycastHit { transform = box.transform, distance = enter };
+                    hitInfo = new RaycastHit { transform = box.transform };
                 }
             }
             return hitInfo.transform is not null;

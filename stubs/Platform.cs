@@ -8,13 +8,12 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    /// <summary>Typed values, as the engine keeps them: a key saved as an int reads as the default through GetFloat.</summary>
+    /// <summary>Typed values, as the engine keeps them: a key saved as an int reads as the default through GetString.</summary>
     public static class PlayerPrefs
     {
         internal class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -29,21 +28,19 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => S.floats.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out var v) ? v : defaultValue;
         public static void SetInt(string key, int value) { DeleteKey(key); S.ints[key] = value; }
-        public static void SetFloat(string key, float value) { DeleteKey(key); S.floats[key] = value; }
         public static void SetString(string key, string value) { DeleteKey(key); S.strings[key] = value; }
-        public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
-        public static void DeleteKey(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
+        public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.strings.ContainsKey(key);
+        public static void DeleteKey(string key) { S.ints.Remove(key); S.strings.Remove(key); }
         public static void DeleteAll() => store = new Store();
 
         /// <summary>Writes the values to the file, which survives a restart.</summary>
         public static void Save()
         {
-            var s = S;
+            var json = JsonSerializer.Serialize(S); // reading S first sets the default path
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
-            File.WriteAllText(path, JsonSerializer.Serialize(s));
+            File.WriteAllText(path, json);
         }
     }
 
