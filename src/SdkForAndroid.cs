@@ -82,8 +82,7 @@ public class SdkForAndroid : SdkBase
     public override void sendEvent(string eventMsg)
     {
         Debug.Log("norroro SdkForAndroid sendEvent()");
-        // The Java method is called with no arguments.
-        Call("sendEvent");
+        Call("sendEvent", eventMsg);
     }
 
     public override void payPlatform(string orderID, string pName, string param, int money, int flag)

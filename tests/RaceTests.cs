@@ -124,6 +124,12 @@ namespace LegendaryKart.Tests
             Run("wait 0.5");
             Assert.NotEqual(Player.position.x, ai.transform.position.x);
 
+            SetField(ai, "trackId", 4);
+            Player.position = new Vector3(3.25f, 0f, Player.position.z);
+            ai.transform.position = new Vector3(3.75f, 0f, Player.position.z + 2.1f);
+            Run("wait 0.6");
+            Assert.Equal(3.75f, ai.transform.position.x);
+
             PlayerPrefs.SetInt(MyConst.SHOCK_KEY, 0);
             PlaceAhead(AI.transform, 0.1f);
             Assert.DoesNotContain("vibrated", Run("wait 0.1"));
@@ -168,6 +174,10 @@ namespace LegendaryKart.Tests
             PlaceAhead(Find<Transform>("AccelerateArea"), 0.1f, 2f);
             Run("wait 0.1");
             Assert.InRange(Speed, speed * 1.3f - 2f, speed * 1.3f + 2f);
+            PlaceAhead(Find<Transform>("DecelerateArea"), 0.1f, 2f);
+            Run("wait 0.1");
+            Assert.False(Player.Find("SprintEffect").gameObject.activeSelf);
+            Assert.Equal(1f, Field<float>(Car, "m_accScale"));
             Run("wait 2");
             Assert.Equal(speed, Speed);
         }

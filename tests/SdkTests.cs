@@ -19,6 +19,7 @@ namespace LegendaryKart.Tests
             foreach (var method in new[] { "showBannerStatic", "closeBannerStatic", "showNativeStatic", "showNativeHallStatic", "showVideoStatic",
                 "showInsertStatic", "onPressBack", "getModuleFlag", "login", "sendEvent", "payPlatform" })
                 Assert.Contains($"currentActivity: {method}(", calls);
+            Assert.Contains("currentActivity: sendEvent(level_start)", calls);
 
             Assert.Contains("currentActivity: closeBannerStatic()", Run("click Start", "click Go"));
         }

@@ -41,13 +41,14 @@ namespace LegendaryKart
             var dir = position - transform.position;
 
             // Moves one lane away from the side that was hit. A hit from dead ahead picks left or
-            // right at random. trackId is not clamped.
+            // right at random. trackId stays within the outer lanes -1..4.
             if (dir.x < 0)
                 trackId += 1;
             else if (dir.x > 0)
                 trackId -= 1;
             else
                 trackId += (int)Mathf.Sign(UnityEngine.Random.Range(-0.5f, 0.5f));
+            trackId = Mathf.Clamp(trackId, -1, 4);
 
             StopCoroutine("ChangeTrack");
             StartCoroutine("ChangeTrack", trackId);

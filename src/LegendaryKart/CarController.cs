@@ -205,11 +205,14 @@ namespace LegendaryKart
                 case TouchDirection.Left:
                     // Lanes are clamped to 0..3. The running lane-change coroutine is stopped
                     // first so two of them never move the car at once.
+                    // A swipe toward the wall from an outer lane does nothing and credits no overtake.
+                    if (trackId == 0) break;
                     trackId = Mathf.Clamp(trackId - 1, 0, 3);
                     StopCoroutine("ChangeTrack");
                     StartCoroutine("ChangeTrack", trackId);
                     break;
                 case TouchDirection.Right:
+                    if (trackId == 3) break;
                     trackId = Mathf.Clamp(trackId + 1, 0, 3);
                     StopCoroutine("ChangeTrack");
                     StartCoroutine("ChangeTrack", trackId);
@@ -312,7 +315,10 @@ namespace LegendaryKart
                 isAccelerate = false;
 
                 // Decelerate zone halves speed for 2 s.
+                // It also ends the acceleration and the effect of the boosts that it cancels.
                 m_movScale = 0.5f;
+                m_accScale = 1f;
+                sprintEffect.SetActive(false);
                 if (Time.time - decelerateTime >= 2f)
                 {
                     isDeccelerate = false;
