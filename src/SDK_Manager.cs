@@ -163,9 +163,9 @@ public class SDK_Manager : MonoBehaviour
 
     public void ConfuseCode()
     {
-        var tmp = (int)Random.Range(10, 100000);
+        var count = Random.Range(10, 100000);
         var sum = 0;
-        for (int i = 1; i < tmp; i++)
+        for (int i = 1; i < count; i++)
         {
             sum += i;
         }
