@@ -181,9 +181,7 @@ namespace LegendaryKart
             {
                 AudioManager.Instance.PlaySFX(coinClip);
                 PlayerData.Instance.Coin -= PlayerData.Instance.GetCarAttr(carIndex).Price;
-                int carLevel = PlayerPrefs.GetInt("MyCar" + carIndex, 0);
-                carLevel = 1;
-                PlayerPrefs.SetInt("MyCar" + carIndex, carLevel);
+                PlayerPrefs.SetInt("MyCar" + carIndex, 1);
 
                 CloseDialog();
                 ShowCarInfo(carIndex);
