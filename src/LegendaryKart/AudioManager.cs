@@ -30,8 +30,8 @@ namespace LegendaryKart {
         private void Start()
         {
             // Saved volumes default to 1 when unset and are clamped to 0..1.
-            ChangeVolumeBgm(PlayerPrefs.GetInt("MusicSwitch", 1));
-            ChangeVolumeSFX(PlayerPrefs.GetInt("SoundSwitch", 1));
+            ChangeVolumeBgm(PlayerPrefs.GetInt(MyConst.MUSIC_KEY, 1));
+            ChangeVolumeSFX(PlayerPrefs.GetInt(MyConst.SOUND_KEY, 1));
         }
 
         public void ReplayBgm()

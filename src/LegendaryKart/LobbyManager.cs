@@ -146,9 +146,9 @@ namespace LegendaryKart
                 PlayerData.Instance.Coin -= PlayerData.Instance.GetCarAttr(carIndex).UpCost;
                 // The PlayerPrefs key "MyCar"+index stores the car level. 0 means locked, and
                 // upgrades count up to 10.
-                int carLevel = PlayerPrefs.GetInt("MyCar" + carIndex, 0);
+                int carLevel = PlayerPrefs.GetInt(MyConst.CAR_KEY + carIndex, 0);
                 carLevel++;
-                PlayerPrefs.SetInt("MyCar" + carIndex, carLevel);
+                PlayerPrefs.SetInt(MyConst.CAR_KEY + carIndex, carLevel);
 
                 CloseDialog();
                 ShowCarInfo(carIndex);
@@ -166,7 +166,7 @@ namespace LegendaryKart
         {
             AudioManager.Instance.PlaySFX(clickClip);
             // The unlock dialog opens only for a locked car.
-            if (PlayerPrefs.GetInt("MyCar" + carIndex, 0) == 0)
+            if (PlayerPrefs.GetInt(MyConst.CAR_KEY + carIndex, 0) == 0)
             {
                 unlockDialog.SetActive(true);
                 m_CurrentDialog = unlockDialog;
@@ -181,7 +181,7 @@ namespace LegendaryKart
             {
                 AudioManager.Instance.PlaySFX(coinClip);
                 PlayerData.Instance.Coin -= PlayerData.Instance.GetCarAttr(carIndex).Price;
-                PlayerPrefs.SetInt("MyCar" + carIndex, 1);
+                PlayerPrefs.SetInt(MyConst.CAR_KEY + carIndex, 1);
 
                 CloseDialog();
                 ShowCarInfo(carIndex);
@@ -203,7 +203,7 @@ namespace LegendaryKart
             carModels[carIndex].SetActive(true);
 
             var theAttr = PlayerData.Instance.GetCarAttr(index);
-            theAttr.Level = PlayerPrefs.GetInt("MyCar" + carIndex, 0);
+            theAttr.Level = PlayerPrefs.GetInt(MyConst.CAR_KEY + carIndex, 0);
 
             // Each stat bar fills as the stat divided by the MyConst maximum for that stat.
             speedVal.fillAmount = theAttr.Speed / MyConst.FULL_MAXSPEED;
@@ -242,7 +242,7 @@ namespace LegendaryKart
             AudioManager.Instance.PlaySFX(clickClip);
             // Only unlocked cars can start a run. The selected id is saved before the Game scene
             // loads.
-            if (PlayerPrefs.GetInt("MyCar" + carIndex, 0) == 0)
+            if (PlayerPrefs.GetInt(MyConst.CAR_KEY + carIndex, 0) == 0)
             {
                 tipsText.text = "车辆未解锁\n点击车辆解锁";
                 tipsText.gameObject.SetActive(false);

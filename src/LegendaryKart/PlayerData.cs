@@ -44,11 +44,11 @@ namespace LegendaryKart
 
         public int Coin
         {
-            get { return PlayerPrefs.GetInt("Coin", m_initCoin); }
+            get { return PlayerPrefs.GetInt(MyConst.COIN_KEY, m_initCoin); }
             set
             {
                 this.coin = value;
-                PlayerPrefs.SetInt("Coin", coin);
+                PlayerPrefs.SetInt(MyConst.COIN_KEY, coin);
                 PlayerPrefs.Save();
             }
         }
@@ -61,13 +61,13 @@ namespace LegendaryKart
             {
                 if (!DateManager.IsToday())
                 {
-                    PlayerPrefs.SetInt("LuckyCount", 3);
+                    PlayerPrefs.SetInt(MyConst.LUCKY_KEY, 3);
                 }
-                return PlayerPrefs.GetInt("LuckyCount", 0);
+                return PlayerPrefs.GetInt(MyConst.LUCKY_KEY, 0);
             }
             set
             {
-                PlayerPrefs.SetInt("LuckyCount", value);
+                PlayerPrefs.SetInt(MyConst.LUCKY_KEY, value);
                 PlayerPrefs.Save();
             }
         }
@@ -75,9 +75,9 @@ namespace LegendaryKart
         void Start()
         {
             // Sets the "MyCar0" flag to 1 on first run and leaves any stored value alone.
-            if (!PlayerPrefs.HasKey("MyCar" + 0))
+            if (!PlayerPrefs.HasKey(MyConst.CAR_KEY + 0))
             {
-                PlayerPrefs.SetInt("MyCar" + 0, 1);
+                PlayerPrefs.SetInt(MyConst.CAR_KEY + 0, 1);
             }
         }
     }
