@@ -19,8 +19,8 @@ public class DateManager
         else
         {
             date = string.Format("{0}-{1}-{2}", System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
-            string dataSave = PlayerPrefs.GetString("TodayDate");
-            if (date.Equals(dataSave))
+            string savedDate = PlayerPrefs.GetString("TodayDate");
+            if (date.Equals(savedDate))
             {
                 return true;
             }

@@ -83,18 +83,18 @@ namespace LegendaryKart {
         {
             // Holds x and height fixed and follows only z. The look point sits at y 0 at the same
             // x.
-            Vector3 target2 = target.position + offset;
-            target2.x = initPosX;
-            target2.y = initPosY;
+            Vector3 followPos = target.position + offset;
+            followPos.x = initPosX;
+            followPos.y = initPosY;
 
-            Vector3 target3 = target.position;
-            target3.x = initPosX;
-            target3.y = 0;
+            Vector3 lookPos = target.position;
+            lookPos.x = initPosX;
+            lookPos.y = 0;
 
             transform.position = Vector3.Lerp
-                (transform.position, target2,
+                (transform.position, followPos,
                     dampTrace * Time.deltaTime);
-            transform.LookAt(target3);
+            transform.LookAt(lookPos);
         }
     }
 }

@@ -307,32 +307,32 @@ namespace LegendaryKart
         public void OnSwitchMusic()
         {
             AudioManager.Instance.PlaySFX(clickClip);
-            int switchKey = PlayerPrefs.GetInt(MyConst.MUSIC_KEY, 1);
+            int switchValue = PlayerPrefs.GetInt(MyConst.MUSIC_KEY, 1);
             // Flips between 0 and 1. A missing key defaults to 1, which means on.
-            switchKey = Mathf.Abs(switchKey - 1);
-            PlayerPrefs.SetInt(MyConst.MUSIC_KEY, switchKey);
+            switchValue = Mathf.Abs(switchValue - 1);
+            PlayerPrefs.SetInt(MyConst.MUSIC_KEY, switchValue);
 
             RefreshSetting(MyConst.MUSIC_KEY, musicSwitch);
-            AudioManager.Instance.ChangeVolumeBgm(switchKey);
+            AudioManager.Instance.ChangeVolumeBgm(switchValue);
         }
 
         public void OnSwitchSound()
         {
             AudioManager.Instance.PlaySFX(clickClip);
-            int switchKey = PlayerPrefs.GetInt(MyConst.SOUND_KEY, 1);
-            switchKey = Mathf.Abs(switchKey - 1);
-            PlayerPrefs.SetInt(MyConst.SOUND_KEY, switchKey);
+            int switchValue = PlayerPrefs.GetInt(MyConst.SOUND_KEY, 1);
+            switchValue = Mathf.Abs(switchValue - 1);
+            PlayerPrefs.SetInt(MyConst.SOUND_KEY, switchValue);
 
             RefreshSetting(MyConst.SOUND_KEY, soundSwitch);
-            AudioManager.Instance.ChangeVolumeSFX(switchKey);
+            AudioManager.Instance.ChangeVolumeSFX(switchValue);
         }
 
         public void OnSwitchShock()
         {
             AudioManager.Instance.PlaySFX(clickClip);
-            int switchKey = PlayerPrefs.GetInt(MyConst.SHOCK_KEY, 1);
-            switchKey = Mathf.Abs(switchKey - 1);
-            PlayerPrefs.SetInt(MyConst.SHOCK_KEY, switchKey);
+            int switchValue = PlayerPrefs.GetInt(MyConst.SHOCK_KEY, 1);
+            switchValue = Mathf.Abs(switchValue - 1);
+            PlayerPrefs.SetInt(MyConst.SHOCK_KEY, switchValue);
 
             RefreshSetting(MyConst.SHOCK_KEY, shockSwitch);
         }
