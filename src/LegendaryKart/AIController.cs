@@ -4,7 +4,7 @@ namespace LegendaryKart
 {
     public class AIController : MonoBehaviour
     {
-        bool isActiving;
+        bool isActivated;
         bool isOperating;
         [SerializeField]
         private float m_movSpeed = 10f;
@@ -86,16 +86,16 @@ namespace LegendaryKart
         public void ReActive()
         {
             // Guarded so GamePlaying is added to PlayingEvent only once. OnDestroy removes it.
-            if (!isActiving)
+            if (!isActivated)
             {
-                isActiving = true;
+                isActivated = true;
                 GameManager.PlayingEvent += GamePlaying;
             }
         }
 
         private void GamePlaying()
         {
-            if (!isActiving)
+            if (!isActivated)
                 return;
             transform.Translate(Vector3.forward * m_movSpeed * Time.deltaTime);
         }

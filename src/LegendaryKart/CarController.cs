@@ -43,7 +43,7 @@ namespace LegendaryKart
 
         private bool isThrilling;
         private bool isAccelerate;
-        private bool isDeccelerate;
+        private bool isDecelerate;
         private bool isSprint;
         private bool isStealth;
         private float thrillingTime;
@@ -192,7 +192,7 @@ namespace LegendaryKart
             else
                 m_movSpeed = carAttr.Speed;
             // The displayed speed is the world speed times 10.
-            PlayManager.Instance.ShowVelority(m_movSpeed * m_movScale * 10f);
+            PlayManager.Instance.ShowVelocity(m_movSpeed * m_movScale * 10f);
 
             // UPDATE m_distance
             m_distance += m_movSpeed * m_movScale * Time.deltaTime;
@@ -309,7 +309,7 @@ namespace LegendaryKart
             }
 
             // IS DECELERATE
-            if (isDeccelerate)
+            if (isDecelerate)
             {
                 isThrilling = false;
                 isAccelerate = false;
@@ -321,7 +321,7 @@ namespace LegendaryKart
                 sprintEffect.SetActive(false);
                 if (Time.time - decelerateTime >= 2f)
                 {
-                    isDeccelerate = false;
+                    isDecelerate = false;
                     m_movScale = 1f;
                 }
             }
@@ -330,7 +330,7 @@ namespace LegendaryKart
             if (isSprint)
             {
                 isThrilling = false;
-                isDeccelerate = false;
+                isDecelerate = false;
                 isAccelerate = false;
 
                 // Sprint doubles speed and acceleration for SprintInterval seconds.
@@ -446,7 +446,7 @@ namespace LegendaryKart
         {
             GameManager.ChangeState(GameState.GameOver);
             isAccelerate = false;
-            isDeccelerate = false;
+            isDecelerate = false;
             isSprint = false;
             isStealth = false;
             isThrilling = false;
@@ -530,7 +530,7 @@ namespace LegendaryKart
             if (other.CompareTag("DecelerateArea"))
             {
                 decelerateTime = Time.time;
-                isDeccelerate = true;
+                isDecelerate = true;
             }
 
             if (other.CompareTag("Energy"))

@@ -154,7 +154,7 @@ namespace LegendaryKart
             distSilder.value = val;
         }
 
-        public void ShowVelority(float val)
+        public void ShowVelocity(float val)
         {
             velorityText.text = ((int)val).ToString();
         }
