@@ -233,8 +233,6 @@ namespace LegendaryKart
                 // StealthInterval seconds and ends after that interval.
                 if (stealthType == 0)
                 {
-                    // 100 / StealthInterval uses integer division when the interval is an int.
-                    // With an interval of 8 the bar drains 12 per second, not 12.5.
                     stealthVal -= 100 / carAttr.StealthInterval * Time.deltaTime;
                     if (Time.time - stealthTime >= carAttr.StealthInterval)
                     {
@@ -358,7 +356,7 @@ namespace LegendaryKart
                 }
 
                 // Type 0 is the player-triggered sprint. It drains the 0–50 sprint bar over
-                // SprintInterval seconds, again with integer division.
+                // SprintInterval seconds.
                 if (sprintType == 0)
                     sprintVal -= 50 / carAttr.SprintInterval * Time.deltaTime;
             }
